@@ -100,7 +100,8 @@ namespace ClientInterface
 
 		public void AuthorizationAccepted()
 		{
-			this.Visible=false;
+			// Hidden on the form's own thread: Mono cannot hide a window from the network thread.
+			this.Invoke(new MethodInvoker(this.Hide));
 			// MainForm.ShowDialog runs on a thread-pool thread, with the form passed in as the
 			// state argument. This handler itself returns at once.
 			ThreadPool.QueueUserWorkItem(new WaitCallback(MF.ShowDialog));

@@ -118,6 +118,12 @@ namespace ClientInterface
 		//processing server message
 		public bool PackageProcessing(ClientConnection.Package Pack)
 		{
+			// Once the lobby runs, packets are handled on its own thread: Mono's lists and text
+			// boxes break when the network thread changes them while they paint.
+			if (this.IsHandleCreated && this.InvokeRequired)
+			{
+				return (bool)this.Invoke(new ClientConnection.ClientThread.PackageProcessing(this.PackageProcessing), Pack);
+			}
 			// Operation codes come from the server for module 1. Codes that are not listed are
 			// ignored.
 			switch (Pack.OperationNumber)
@@ -335,6 +341,7 @@ namespace ClientInterface
 			this.GF.InitForm(GameId, FirstPlayerName, SecondPlayerName, 240, 0, true, true);//(1 - I have white 0 - I have black)
 			this.GF.SendMessage += new ChessInterface.GameForm.SendGameChatMessage(this.SendMessage); //registering event 
 			this.Games.AddNewGame(this.GF, GameId); //registering this game         
+			this.GF.Closed += delegate { this.Games.RemoveGame(GameId); }; //a closed board leaves the list
 			this.GF.UpdateWhiteTime(First_Time);
 			this.GF.UpdateBlackTime(Second_Time);
 			// The thread is only replaced when the board reports it can open. Otherwise Start is
@@ -487,29 +494,41 @@ namespace ClientInterface
 		//processing operation with code 7 - user confirms invite
 		public void InviteConfirmed(byte[] buffer)
 		{
+			this.AddInvite(this.LVSent, buffer);
+		}
+
+		//processing operation with code 6 - invite received
+		public void InviteReceived(byte[] buffer)
+		{
+			this.AddInvite(this.LVReceived, buffer);
+		}
+
+		//row of an invite in the Sent or Received list
+		private void AddInvite(ListView LVInvites, byte[] buffer)
+		{
 			// Layout: [len][name][color][minutes][seconds]. Color is shown by enum name, and the
 			// time bytes are shown as numbers that the Change buttons later parse back.
-			string UserName = Encoding.Unicode.GetString(buffer, 1, buffer[0]); //name of invited player
-			Player NewPlayer = this.Players.FindClient(UserName); //player recieving invite
+			string UserName = Encoding.Unicode.GetString(buffer, 1, buffer[0]); //name of the other player
+			Player NewPlayer = this.Players.FindClient(UserName); //the other player of the invite
 			ListViewItem LVI = new ListViewItem(UserName);
-			// The invited player must already be in the tree; FindClient returning null would fail
+			// The player must already be in the tree; FindClient returning null would fail
 			// here.
 			LVI.SubItems.Add(NewPlayer.Rating.ToString());
 			LVI.SubItems.Add(((GameColor)buffer[buffer[0] + 1]).ToString());
 			LVI.SubItems.Add(buffer[buffer[0] + 2].ToString());
 			LVI.SubItems.Add(buffer[buffer[0] + 3].ToString());
-			// An existing row for the same player is replaced, so the Sent list keeps one row per
+			// An existing row for the same player is replaced, so each list keeps one row per
 			// player.
-			for (int count = 0; count < this.LVSent.Items.Count; ++count)
+			for (int count = 0; count < LVInvites.Items.Count; ++count)
 			{
-				if (this.LVSent.Items[count].Text.Equals(UserName))
+				if (LVInvites.Items[count].Text.Equals(UserName))
 				{
 					//update LVItem
-					this.LVSent.Items[count] = LVI;
+					LVInvites.Items[count] = LVI;
 					return;
 				}
 			}
-			this.LVSent.Items.Add(LVI);
+			LVInvites.Items.Add(LVI);
 		}
 
 		//processing operation with code 9 - invite declined
@@ -564,6 +583,7 @@ namespace ClientInterface
 			this.GF.Abort += new ChessInterface.GameForm.AbortEvent(this.SendMessageToAbort); //registering event
 			this.GF.Rematch += new ChessInterface.GameForm.RematchEvent(this.SendRematchMessage); //registering event
 			this.Games.AddNewGame(this.GF, Id); //registering this game
+			this.GF.Closed += delegate { this.Games.RemoveGame(Id); }; //a closed board leaves the list
 			// Only the board of a game this client plays is kept as MainGameForm. Result, resign
 			// and abort messages are routed to it and not looked up by game id.
 			this.MainGameForm = this.GF;
@@ -644,7 +664,7 @@ namespace ClientInterface
 		//processing operation with code 16 - game is drawn
 		public void GameDrawn()
 		{
-			this.GF.GameEnded("Game Drawn"); //game ended, game drawn
+			this.MainGameForm.GameEnded("Game Drawn"); //game ended, game drawn
 		}
 
 		//processing operation with code 17 - game time is updated
@@ -680,12 +700,15 @@ namespace ClientInterface
 		//Server Message
 		public void RecieveServerMessage(ClientConnection.Package Pack)
 		{
+			this.ReceivedMessage(Pack);
 		}
 
 		//ShowDialog Stream Function
 		public void ShowDialog(Object o)
 		{
-			this.ShowDialog(); //showing form
+			// A message loop of its own: Mono's ShowDialog would disable the login form, which
+			// then could not be closed when the lobby closes.
+			Application.Run(this); //showing form
 		}
 
 		//Recalculation of images for ResizeEvent
@@ -1836,8 +1859,8 @@ namespace ClientInterface
 		{
 			if (e.Control)
 			{
-				//control+enter
-				if (e.KeyValue.Equals(13))
+				//control+enter (Mono's KeyValue keeps the Control bit, so the key code is compared)
+				if (e.KeyCode.Equals(Keys.Enter))
 				{
 					if (this.RTBMessage.Text.Length < 1)
 					{

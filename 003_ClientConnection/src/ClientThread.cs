@@ -127,6 +127,11 @@ namespace ClientConnection
                 }
             }
         }
+        //Регистрация обработчика пакетов модуля
+        public void AddPackageProcessing(PackageProcessing Processing, byte ModuleNum)
+        {
+            ProcessPackage[ModuleNum] = Processing;
+        }
         /// <summary>
         /// Остановка клиента
         /// </summary>

@@ -688,7 +688,7 @@ namespace ChessInterface
 					{
 						GameRools.Figure F = GetFigure(x, y);
 						
-						if(F != GameRools.Figure.NoFigure)
+						if(F != GameRools.Figure.None)
 						{
 							// A figure value outside the selected image list is skipped rather
 							// than indexed, so a smaller figure set cannot throw here.
@@ -829,7 +829,7 @@ namespace ChessInterface
 
 				GameRools.Figure F = GetFigure(x, y);
 	
-				if(F != GameRools.Figure.NoFigure)
+				if(F != GameRools.Figure.None)
 				{
 					if(F >= 0 && (int)F < ILFigures[FigureStack].Images.Count)
 					{
@@ -861,7 +861,7 @@ namespace ChessInterface
 					g.FillRectangle(BlackBrush, (int)(x*XBoardMult) + XCell, (int)(y*YBoardMult) + YCell, XBoardMult, YBoardMult);
 				}
 	
-				if(F != GameRools.Figure.NoFigure)
+				if(F != GameRools.Figure.None)
 				{
 					if(F >= 0 && (int)F < ILFigures[FigureStack].Images.Count)
 					{
@@ -1050,14 +1050,16 @@ namespace ChessInterface
 			TimerImage.Invalidate();
 		}
 
+		// Each board runs its own message loop on its own thread. Mono's ShowDialog would disable
+		// the lobby and the other boards, which a dialog on another thread does not do on Windows.
 		public void ShowDialog(object o)
 		{
-			base.ShowDialog();
+			Application.Run(this);
 		}
 
 		new public void ShowDialog()
 		{
-			base.ShowDialog();
+			Application.Run(this);
 		}
 
 		public void GameEnded()

@@ -1029,7 +1029,7 @@ namespace ChessInterface
 						continue;
 					// Skips pieces not of the WhiteFigures colour. None was already excluded,
 					// because None would also pass as white.
-					if (WhiteFigures ^ Board[i, j] > Figure.Middle)
+					if (WhiteFigures ^ Board[i, j] < Figure.Middle)
 						continue;
 
 					switch (Board[i, j])
@@ -1103,7 +1103,7 @@ namespace ChessInterface
 					
 					if (Board[i, j] == Figure.None)
 						continue;
-					if (WhiteFigures ^ Board[i, j] > Figure.Middle)
+					if (WhiteFigures ^ Board[i, j] < Figure.Middle)
 						continue;
 
 					switch (Board[i, j])

@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using ClientInterface;
+using Xunit;
+
+/// <summary>
+/// The lobby fed with packets as the server sends them, through a connected ClientThread.
+/// </summary>
+public class LobbyTests : IDisposable
+{
+    TestServer S = new TestServer(C => { });
+    MainForm MF;
+
+    public LobbyTests()
+    {
+        MF = new MainForm(S.Connection, null);
+    }
+
+    public void Dispose()
+    {
+        S.Dispose();
+    }
+
+    T Find<T>(string Name) where T : Control
+    {
+        return (T)MF.Controls.Find(Name, true)[0];
+    }
+
+    static byte[] Info(string UserName, Status PlayerStatus, int Rating)
+    {
+        Player P = new Player(UserName);
+        P.PlayerStatus = PlayerStatus;
+        P.Rating = Rating;
+        return P.GetPlayerInfoBuffer();
+    }
+
+    static byte[] Invite(string UserName, GameColor Color, byte Minutes, byte Seconds)
+    {
+        return new byte[] { (byte)(UserName.Length * 2) }.Concat(Encoding.Unicode.GetBytes(UserName))
+            .Concat(new byte[] { (byte)Color, Minutes, Seconds }).ToArray();
+    }
+
+    static string Row(ListView LV, int Index)
+    {
+        return string.Join(" ", LV.Items[Index].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(Sub => Sub.Text));
+    }
+
+    [Fact]
+    public void PlayerListFollowsLoginStatusAndQuit()
+    {
+        ListView Players = Find<ListView>("LVPlayers");
+        S.Send(1, 2, Info("ann", Status.Free, 1200).Concat(new byte[] { 5, 0, 2 }).ToArray());
+        S.Send(1, 3, Info("ann", Status.Free, 1200));
+        S.Send(1, 3, Info("bob", Status.Free, 1000));
+        S.Send(1, 3, Info("bob", Status.Free, 1000));
+        Assert.True(TestServer.Until(() => Players.Items.Count == 2 && Find<Label>("LUserName").Text == "ann : 1200"));
+
+        S.Send(1, 11, Info("bob", Status.Playing, 1010));
+        Assert.True(TestServer.Until(() => Row(Players, 1) == "bob 1010 Playing"), Row(Players, 1));
+
+        S.Send(1, 7, Invite("bob", GameColor.White, 5, 0));
+        S.Send(1, 6, Invite("bob", GameColor.Black, 5, 0));
+        S.Send(1, 5, Encoding.Unicode.GetBytes("bob"));
+        Assert.True(TestServer.Until(() => Players.Items.Count == 1));
+        Assert.Empty(Find<ListView>("LVSent").Items);
+        Assert.Empty(Find<ListView>("LVReceived").Items);
+    }
+
+    [Fact]
+    public void InvitationsAreListedReplacedAndWithdrawn()
+    {
+        ListView Sent = Find<ListView>("LVSent"), Received = Find<ListView>("LVReceived");
+        S.Send(1, 3, Info("bob", Status.Free, 1000));
+        S.Send(1, 3, Info("cy", Status.Free, 900));
+        S.Send(1, 7, Invite("bob", GameColor.White, 5, 0));
+        S.Send(1, 6, Invite("cy", GameColor.Random, 3, 2));
+        Assert.True(TestServer.Until(() => Sent.Items.Count == 1 && Received.Items.Count == 1));
+        Assert.Equal("bob 1000 White 5 0", Row(Sent, 0));
+        Assert.Equal("cy 900 Random 3 2", Row(Received, 0));
+
+        S.Send(1, 7, Invite("bob", GameColor.Black, 10, 5));
+        S.Send(1, 6, Invite("cy", GameColor.White, 1, 0));
+        Assert.True(TestServer.Until(() => Row(Received, 0) == "cy 900 White 1 0"));
+        Assert.Equal("bob 1000 Black 10 5", Row(Sent, 0));
+        Assert.Single(Received.Items);
+
+        S.Send(1, 9, Encoding.Unicode.GetBytes("bob"));
+        S.Send(1, 19, Encoding.Unicode.GetBytes("cy"));
+        Assert.True(TestServer.Until(() => Sent.Items.Count == 0 && Received.Items.Count == 0));
+    }
+
+    [Fact]
+    public void ChatAndServerMessagesReachTheLobbyChat()
+    {
+        RichTextBox Chat = Find<RichTextBox>("RTBChatMessages");
+        S.Send(1, 4, Encoding.Unicode.GetBytes("bob : hello"));
+        S.Send(1, 18, Encoding.Unicode.GetBytes("Server : restart at noon"));
+        Assert.True(TestServer.Until(() => Chat.Text.Contains("bob : hello") && Chat.Text.Contains("Server : restart at noon")), Chat.Text);
+    }
+}
