@@ -24,6 +24,38 @@ public class BoardTests
         return (int)typeof(GameForm).GetField(Side + "Time", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GF);
     }
 
+    static void Mouse(GameForm GF, string Handler, int X, int Y)
+    {
+        typeof(GameForm).GetMethod(Handler, BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(GF, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, X * 58 + 29, Y * 58 + 29, 0) });
+    }
+
+    // A drag from one screen cell to another.
+    static void Drag(GameForm GF, int x1, int y1, int x2, int y2)
+    {
+        Mouse(GF, "Board_MouseDown", x1, y1);
+        Mouse(GF, "Board_MouseMove", x2, y2);
+        Mouse(GF, "Board_MouseUp", x2, y2);
+    }
+
+    [Fact]
+    public void PracticeBoardMovesBothSidesAndReverses()
+    {
+        GameForm GF = new GameForm(null);
+        Drag(GF, 4, 6, 4, 4);   // e2-e4, white at the bottom
+        Drag(GF, 3, 6, 3, 4);   // white again: refused
+        Drag(GF, 4, 1, 4, 3);   // e7-e5
+        Assert.Equal("e2-e4 e7-e5", Row(GF, 0));
+
+        PictureBox Board = (PictureBox)GF.Controls.Find("Board1", true)[0];
+        Image Shown = Board.Image;
+        Mouse(GF, "IReverse_MouseUp", 0, 0);
+        Assert.NotSame(Shown, Board.Image);
+        Drag(GF, 1, 0, 2, 2);   // g1-f3, white now at the top
+        Assert.Equal("Ng1-f3", Row(GF, 1));
+        GF.Dispose();
+    }
+
     [Fact]
     public void PartnersMoveIsPlayedAndIllegalOneIsNot()
     {

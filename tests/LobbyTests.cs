@@ -1,9 +1,14 @@
 using System;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using ChessInterface;
+using ClientConnection;
 using ClientInterface;
 using Xunit;
+using GameColor = ClientInterface.GameColor;
 
 /// <summary>
 /// The lobby fed with packets as the server sends them, through a connected ClientThread.
@@ -21,6 +26,11 @@ public class LobbyTests : IDisposable
     public void Dispose()
     {
         S.Dispose();
+    }
+
+    object Field(string Name)
+    {
+        return typeof(MainForm).GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MF);
     }
 
     T Find<T>(string Name) where T : Control
@@ -98,5 +108,58 @@ public class LobbyTests : IDisposable
         S.Send(1, 4, Encoding.Unicode.GetBytes("bob : hello"));
         S.Send(1, 18, Encoding.Unicode.GetBytes("Server : restart at noon"));
         Assert.True(TestServer.Until(() => Chat.Text.Contains("bob : hello") && Chat.Text.Contains("Server : restart at noon")), Chat.Text);
+    }
+
+    [Fact]
+    public void AcceptedGameOpensItsBoardWhichFollowsChatOffersAndEnd()
+    {
+        IntPtr Handle = MF.Handle;  // the lobby runs: its packets are handled on this thread
+        S.Send(1, 2, Info("ann", Status.Free, 1200).Concat(new byte[] { 5, 0, 2 }).ToArray());
+        S.Send(1, 3, Info("bob", Status.Free, 1000));
+        S.Send(1, 7, Invite("bob", GameColor.White, 5, 0));
+        S.Send(1, 6, Invite("bob", GameColor.Black, 5, 0));
+        Assert.True(TestServer.Until(() => Find<ListView>("LVReceived").Items.Count == 1));
+
+        S.Send(1, 10, Invite("bob", GameColor.White, 5, 0).Concat(new byte[4]).Concat(BitConverter.GetBytes(3)).ToArray());
+        GameForm Board = null;
+        Assert.True(TestServer.Until(() => (Board = (GameForm)Field("MainGameForm")) != null));
+        Assert.Equal("ann : bob", Board.Text);
+        Assert.Empty(Find<ListView>("LVSent").Items);
+        Assert.Empty(Find<ListView>("LVReceived").Items);
+
+        RichTextBox Chat = (RichTextBox)Board.Controls.Find("RTBMessages", true)[0];
+        byte[] Line = Encoding.Unicode.GetBytes("bob : hi");
+        S.Send(1, 1, new byte[] { (byte)Line.Length }.Concat(Line).Concat(BitConverter.GetBytes(3)).ToArray());
+        S.Send(1, 20, BitConverter.GetBytes(3));
+        S.Send(1, 16, new byte[0]);
+        Assert.True(TestServer.Until(() => Chat.Text.Contains("bob : hi\r\nDraw Request\r\nGame Drawn")), Chat.Text);
+
+        // Rematch: an invitation to the partner with the colours swapped.
+        typeof(GameForm).GetMethod("IRevenge_MouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Board, new object[] { null, null });
+        Package Pack = S.Receive();
+        Assert.Equal(3, Pack.OperationNumber);
+        Assert.Equal(Invite("bob", GameColor.Black, 5, 0), Pack.PackageData);
+        Board.Invoke(new MethodInvoker(Board.Close));
+    }
+
+    [Fact]
+    public void InviteButtonIsRedrawnFromTheChallengeStyles()
+    {
+        ChangeChallenge.ButtonUp.LineColor = Color.Lime;
+        try
+        {
+            MF.RemakeAllBitmaps();
+            ImageList Images = (ImageList)Field("ILInvite");
+            Assert.Equal(4, Images.Images.Count);
+            Assert.Equal(Color.Lime.ToArgb(), ((Bitmap)Images.Images[0]).GetPixel(57, 0).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), ((Bitmap)Images.Images[1]).GetPixel(57, 0).ToArgb());
+            Assert.Equal(ChangeChallenge.FillColor.ToArgb(), ((Bitmap)Images.Images[0]).GetPixel(57, 3).ToArgb());
+        }
+        finally
+        {
+            ChangeChallenge.ButtonUp.LineColor = Color.Red;
+        }
+        // With true the button style editor shows below the challenge terms.
+        Assert.True(new ChangeChallenge(GameColor.White, 5, 0, true).Height > new ChangeChallenge(GameColor.White, 5, 0, false).Height);
     }
 }

@@ -58,11 +58,15 @@ class TestServer : IDisposable
             Read(Length - Package.AdditionalPackageLength));
     }
 
-    // Waits up to five seconds for what the client thread does.
+    // Waits up to five seconds for what the client thread does, handling this thread's window
+    // messages meanwhile (a lobby with a window handles its packets on its own thread).
     public static bool Until(Func<bool> Condition)
     {
         for (int i = 0; i < 250 && !Condition(); i++)
+        {
+            System.Windows.Forms.Application.DoEvents();
             Thread.Sleep(20);
+        }
         return Condition();
     }
 
