@@ -304,12 +304,14 @@ namespace GameServer
             else
                 G.BlackTime = Left;
             G.LastMove = DateTime.Now;
-            G.Moves.AddRange(new byte[] { D[0], D[1], D[2], D[3], D[4] });
+            byte[] Five = new byte[] { D[0], D[1], D[2], D[3], D[4] };
+            G.Moves.AddRange(Five);
 
             int Shown = Math.Max(Left, 0);
             byte[] Time = new byte[] { (byte)(Shown / 60), (byte)(Shown % 60) };
+            byte[] Done = Join(BitConverter.GetBytes(G.Id), Five, Time);
             foreach (Client Receiver in new List<Client>(G.Watchers) { Partner })
-                Send(Receiver, 1, 12, Join(BitConverter.GetBytes(G.Id), new byte[] { D[0], D[1], D[2], D[3], D[4] }, Time));
+                Send(Receiver, 1, 12, Done);
             Send(C, 1, 17, Join(BitConverter.GetBytes(G.Id), Time));
 
             // A move instead of an answer declines the partner's open offers.
