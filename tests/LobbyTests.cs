@@ -124,6 +124,9 @@ public class LobbyTests : IDisposable
         GameForm Board = null;
         Assert.True(TestServer.Until(() => (Board = (GameForm)Field("MainGameForm")) != null));
         Assert.Equal("ann : bob", Board.Text);
+        // Shown on the lobby's thread: Mono hangs when windows pump messages on two threads.
+        Assert.True(TestServer.Until(() => Board.Visible));
+        Assert.False(Board.InvokeRequired);
         Assert.Empty(Find<ListView>("LVSent").Items);
         Assert.Empty(Find<ListView>("LVReceived").Items);
 

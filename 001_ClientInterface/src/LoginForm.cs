@@ -77,8 +77,20 @@ namespace ClientInterface
 			TBUserName.Focus();
 		}
 
+		// The connection's callbacks run on the network thread; once the form has a handle they
+		// are handed to the form's thread, as Mono changes a window only there.
+		private bool OnFormThread(MethodInvoker Callback)
+		{
+			if (!this.IsHandleCreated || !this.InvokeRequired)
+				return false;
+			this.Invoke(Callback);
+			return true;
+		}
+
 		public void Connected()
 		{
+			if (OnFormThread(this.Connected))
+				return;
 			SetEnabled(true);
 			RTBMessages.AppendText("Connected To Game Server!");
 			RTBMessages.AppendText(NextLine);
@@ -86,6 +98,8 @@ namespace ClientInterface
 
 		public void RegistrationAccepted()
 		{			
+			if (OnFormThread(this.RegistrationAccepted))
+				return;
 			RTBMessages.AppendText("Registration Accepted !!!!");
 			RTBMessages.AppendText(NextLine);
 			SetEnabled(true);
@@ -93,6 +107,8 @@ namespace ClientInterface
 
 		public void RegistrationDeclined()
 		{
+			if (OnFormThread(this.RegistrationDeclined))
+				return;
 			RTBMessages.AppendText("Registration Declined !!!!");
 			RTBMessages.AppendText(NextLine);
 			SetEnabled(true);
@@ -109,6 +125,8 @@ namespace ClientInterface
 
 		public void AuthorizationDeclined()
 		{
+			if (OnFormThread(this.AuthorizationDeclined))
+				return;
 			RTBMessages.AppendText("Authorization Declined !!!!");
 			RTBMessages.AppendText(NextLine);
 			SetEnabled(true);

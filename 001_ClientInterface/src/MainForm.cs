@@ -118,8 +118,8 @@ namespace ClientInterface
 		//processing server message
 		public bool PackageProcessing(ClientConnection.Package Pack)
 		{
-			// Once the lobby runs, packets are handled on its own thread: Mono's lists and text
-			// boxes break when the network thread changes them while they paint.
+			// Once the lobby runs, packets are handled on the thread of its window: Mono's lists
+			// and text boxes break when the network thread changes them while they paint.
 			if (this.IsHandleCreated && this.InvokeRequired)
 			{
 				return (bool)this.Invoke(new ClientConnection.ClientThread.PackageProcessing(this.PackageProcessing), Pack);
@@ -587,7 +587,7 @@ namespace ClientInterface
 			// Only the board of a game this client plays is kept as MainGameForm. Result, resign
 			// and abort messages are routed to it and not looked up by game id.
 			this.MainGameForm = this.GF;
-			// Each board runs its modal dialog on its own thread so the lobby stays responsive.
+			// The new thread only hands the board to the lobby's thread, which shows it.
 			this.FormThread = new System.Threading.Thread(new ThreadStart(this.GF.ShowDialog)); 
 			this.FormThread.Start(); //starting new thread with new board
 		}
@@ -706,9 +706,9 @@ namespace ClientInterface
 		//ShowDialog Stream Function
 		public void ShowDialog(Object o)
 		{
-			// A message loop of its own: Mono's ShowDialog would disable the login form, which
-			// then could not be closed when the lobby closes.
-			Application.Run(this); //showing form
+			// Shown on the login form's thread: Mono's X11 driver hangs when windows pump messages
+			// on two threads, and its ShowDialog would disable the login form.
+			this.FirstForm.Invoke(new MethodInvoker(this.Show)); //showing form
 		}
 
 		//Recalculation of images for ResizeEvent
@@ -1391,7 +1391,7 @@ namespace ClientInterface
 					return;
 				}
 				string UserName = this.LVPlayers.SelectedItems[0].Text;
-				// Choosing yourself sends no invite; it only opens an empty board in a new thread.
+				// Choosing yourself sends no invite; it only opens an empty board.
 				if (UserName.Equals(CurrentPlayer.UserName))
 				{
 					ChessInterface.GameForm Gf = new ChessInterface.GameForm(this);
@@ -1821,8 +1821,7 @@ namespace ClientInterface
 					if (UserName.Equals(this.CurrentPlayer.UserName))
 					{
 						ChessInterface.GameForm Gf = new ChessInterface.GameForm(this);
-						// Re-inviting yourself opens an empty board on a pool thread and sends no
-						// invite.
+						// Re-inviting yourself opens an empty board and sends no invite.
 						ThreadPool.QueueUserWorkItem(Gf.ShowDialog);
 						return;
 					}

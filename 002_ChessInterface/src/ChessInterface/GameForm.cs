@@ -1050,16 +1050,16 @@ namespace ChessInterface
 			TimerImage.Invalidate();
 		}
 
-		// Each board runs its own message loop on its own thread. Mono's ShowDialog would disable
-		// the lobby and the other boards, which a dialog on another thread does not do on Windows.
+		// The board shows on the lobby's thread, whatever thread asks: Mono's X11 driver hangs
+		// when windows pump messages on two threads, and its ShowDialog would disable the lobby.
 		public void ShowDialog(object o)
 		{
-			Application.Run(this);
+			MainForm.BeginInvoke(new MethodInvoker(Show));
 		}
 
 		new public void ShowDialog()
 		{
-			Application.Run(this);
+			MainForm.BeginInvoke(new MethodInvoker(Show));
 		}
 
 		public void GameEnded()
