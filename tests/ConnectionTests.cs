@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using ClientConnection;
 using Xunit;
 
@@ -29,6 +30,17 @@ public class ConnectionTests
             // Two packets in one send are cut apart.
             S.Socket.Send(TestServer.Packet(0, 1, new byte[0]).Concat(TestServer.Packet(1, 7, new byte[] { 9 })).ToArray());
             Assert.True(TestServer.Until(() => Calls == "C12341m79"), Calls);
+        }
+    }
+
+    [Fact]
+    public void AFailedPacketIsReported()
+    {
+        using (TestServer S = new TestServer(C => C.AddPackageProcessing(Pack => { throw new InvalidOperationException(); }, 1)))
+        {
+            // The error is shown in a message box (Mono's MessageBoxForm); Stop then ends the thread.
+            S.Send(1, 3, new byte[0]);
+            Assert.True(TestServer.Until(() => Application.OpenForms.Cast<Form>().Any(F => F.GetType().Name == "MessageBoxForm")));
         }
     }
 

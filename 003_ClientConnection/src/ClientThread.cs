@@ -120,9 +120,15 @@ namespace ClientConnection
                         }
                     }
                 }
+                catch (ThreadAbortException)   //Stop
+                {
+                    break;
+                }
                 catch (Exception)
                 {
                     Thread.Sleep(100);
+                    MessageBox.Show("Server Connection Error!!!");
+                    Application.Exit();
                     break;
                 }
             }
@@ -144,6 +150,7 @@ namespace ClientConnection
             catch(Exception)
             { }
             ClientT.Abort();
+            ClientSocket.Close();
         }
         //Получить значения номеров пакетов
         private void PackageNumbersRequest(byte[] buffer)
