@@ -8,6 +8,11 @@ using F = ChessInterface.GameRools.Figure;
 
 public class BoardTests
 {
+    public class SettingsList
+    {
+        public GameSettings[] Boards { get; set; }
+    }
+
     static string Row(GameForm GF, int Index)
     {
         ListViewItem Item = ((ListView)GF.Controls.Find("LVMoves", true)[0]).Items[Index];
@@ -115,5 +120,15 @@ public class BoardTests
             File.Delete("Settings.xml");
             GameForm.FigureStack = 3;
         }
+
+        // An array of settings is read back element by element.
+        SettingsList Saved2 = new SettingsList();
+        Saved2.Boards = new GameSettings[] { Saved, new GameSettings() };
+        Saved2.Boards[1].Figures = 2;
+        XMLUtility.XMLUtility.SaveToXMLFile("List.xml", Saved2, "List");
+        SettingsList Read = new SettingsList();
+        XMLUtility.XMLUtility.ReadFromXMLFile("List.xml", Read, "List");
+        File.Delete("List.xml");
+        Assert.Equal("1 90:120:60 2", Read.Boards[0].Figures + " " + Read.Boards[0].BlackCells + " " + Read.Boards[1].Figures);
     }
 }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using ChessInterface;
 using ClientConnection;
@@ -48,8 +49,22 @@ public class LobbyTests : IDisposable
 
     static byte[] Invite(string UserName, GameColor Color, byte Minutes, byte Seconds)
     {
-        return new byte[] { (byte)(UserName.Length * 2) }.Concat(Encoding.Unicode.GetBytes(UserName))
-            .Concat(new byte[] { (byte)Color, Minutes, Seconds }).ToArray();
+        return Name(UserName).Concat(new byte[] { (byte)Color, Minutes, Seconds }).ToArray();
+    }
+
+    static byte[] Name(string UserName)
+    {
+        return new byte[] { (byte)(UserName.Length * 2) }.Concat(Encoding.Unicode.GetBytes(UserName)).ToArray();
+    }
+
+    static Thread Clock(GameForm Board)
+    {
+        return (Thread)typeof(GameForm).GetField("TimerThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Board);
+    }
+
+    static void Release(Form F, string Handler, int X, int Y)
+    {
+        F.GetType().GetMethod(Handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(F, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, X, Y, 0) });
     }
 
     static string Row(ListView LV, int Index)
@@ -65,6 +80,9 @@ public class LobbyTests : IDisposable
         S.Send(1, 3, Info("ann", Status.Free, 1200));
         S.Send(1, 3, Info("bob", Status.Free, 1000));
         S.Send(1, 3, Info("bob", Status.Free, 1000));
+        // Handled on the lobby's thread only, while it handles its messages.
+        Thread.Sleep(300);
+        Assert.Empty(Players.Items);
         Assert.True(TestServer.Until(() => Players.Items.Count == 2 && Find<Label>("LUserName").Text == "ann : 1200"));
 
         S.Send(1, 11, Info("bob", Status.Playing, 1010));
@@ -134,15 +152,51 @@ public class LobbyTests : IDisposable
         byte[] Line = Encoding.Unicode.GetBytes("bob : hi");
         S.Send(1, 1, new byte[] { (byte)Line.Length }.Concat(Line).Concat(BitConverter.GetBytes(3)).ToArray());
         S.Send(1, 20, BitConverter.GetBytes(3));
+        S.Send(1, 21, BitConverter.GetBytes(99));   // a reply for no board of this lobby
         S.Send(1, 16, new byte[0]);
         Assert.True(TestServer.Until(() => Chat.Text.Contains("bob : hi\r\nDraw Request\r\nGame Drawn")), Chat.Text);
 
         // Rematch: an invitation to the partner with the colours swapped.
-        typeof(GameForm).GetMethod("IRevenge_MouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Board, new object[] { null, null });
+        Release(Board, "IRevenge_MouseUp", 10, 10);
         Package Pack = S.Receive();
         Assert.Equal(3, Pack.OperationNumber);
         Assert.Equal(Invite("bob", GameColor.Black, 5, 0), Pack.PackageData);
         Board.Invoke(new MethodInvoker(Board.Close));
+    }
+
+    [Fact]
+    public void WatchedGameOpensOnceAndItsClockStopsWithTheBoard()
+    {
+        byte[] Watch = Name("ann").Concat(Name("bob")).Concat(BitConverter.GetBytes(4)).Concat(BitConverter.GetBytes(300)).Concat(BitConverter.GetBytes(290)).ToArray();
+        S.Send(1, 25, Watch);
+        GameForm Board = null;
+        Assert.True(TestServer.Until(() => (Board = (GameForm)Field("GF")) != null && Board.Visible));
+
+        // Look again at the same game: the board stays the only one, and the lobby goes on.
+        S.Send(1, 25, Watch);
+        S.Send(1, 4, Encoding.Unicode.GetBytes("bob : hi"));
+        Assert.True(TestServer.Until(() => Find<RichTextBox>("RTBChatMessages").Text.Contains("bob : hi")));
+        GameForm Second = (GameForm)Field("GF");
+        Assert.NotSame(Board, Second);
+        Assert.False(Second.Visible);
+        Assert.True(TestServer.Until(() => !Clock(Second).IsAlive));
+
+        Assert.True(Clock(Board).IsAlive);
+        Board.Invoke(new MethodInvoker(Board.Close));
+        Assert.True(TestServer.Until(() => !Clock(Board).IsAlive));
+    }
+
+    [Fact]
+    public void ChallengeTermsAreTakenOnlyOnAReleaseOverAccept()
+    {
+        ChangeChallenge CC = new ChangeChallenge(GameColor.Random, 5, 0, false);
+        ((RadioButton)CC.Controls.Find("radioButton1", true)[0]).Checked = true;
+        Release(CC, "IAccept_MouseUp", 50, -20);    // dragged off the button
+        Assert.Equal(DialogResult.None, CC.DialogResult);
+        Assert.Equal(GameColor.Random, CC.Color);
+        Release(CC, "IAccept_MouseUp", 50, 10);
+        Assert.Equal(DialogResult.OK, CC.DialogResult);
+        Assert.Equal(GameColor.White, CC.Color);
     }
 
     [Fact]
@@ -163,6 +217,11 @@ public class LobbyTests : IDisposable
             ChangeChallenge.ButtonUp.LineColor = Color.Red;
         }
         // With true the button style editor shows below the challenge terms.
-        Assert.True(new ChangeChallenge(GameColor.White, 5, 0, true).Height > new ChangeChallenge(GameColor.White, 5, 0, false).Height);
+        ChangeChallenge Editor = new ChangeChallenge(GameColor.White, 5, 0, true);
+        Assert.True(Editor.Height > new ChangeChallenge(GameColor.White, 5, 0, false).Height);
+        // A new editor edits the Mouse Over style that it shows checked.
+        ((RadioButton)Editor.Controls.Find("RBMouseDown", true)[0]).Checked = true;
+        new ChangeChallenge(GameColor.White, 5, 0, true);
+        Assert.Same(ChangeChallenge.ButtonUp, ChangeChallenge.CurrentButton);
     }
 }

@@ -125,6 +125,13 @@ public class RulesTests
 
         R = Play("e2-e4 e7-e5 g1-f3 b8-c6 f1-c4 f8-c5 e1-e2 a7-a6 e2-e1 a6-a5");
         Assert.Null(Move(R, "e1", "g1"));
+
+        // A refused move of the rook does not cost the castling.
+        R = Position("k   r   ", "        ", "        ", "        ", "        ", "  N     ", "        ", "    K  R");
+        Assert.Null(Move(R, "h1", "h2"));   // the king stays in check
+        Assert.Equal("Nc3-e2", Move(R, "c3", "e2"));
+        Assert.Equal("Ka8-b8", Move(R, "a8", "b8"));
+        Assert.Equal("O-O", Move(R, "e1", "g1"));
     }
 
     [Fact]

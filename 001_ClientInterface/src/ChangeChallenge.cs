@@ -23,8 +23,8 @@ namespace ClientInterface
         }
 
         /// <summary>
-        /// Starts as ButtonUp to match RBMouseUP, which the designer checks. It refers to the same
-        /// object as the chosen state, so edits through it change that state.
+        /// Each dialog starts it as ButtonUp to match RBMouseUP, which the designer checks. It
+        /// refers to the same object as the chosen state, so edits through it change that state.
         /// </summary>
         public static ButtonImageSettings CurrentButton = ButtonUp;
 
@@ -76,6 +76,8 @@ namespace ClientInterface
             // InitializeComponent checks Random and sets Seconds to 12, so the values passed in
             // must be applied after it runs or the designer defaults would win.
             InitializeComponent();
+            CurrentButton = ButtonUp;
+            this.numericUpDown1.Value = LineWidth;
 
             // If Color matches none of the three values, the Random button checked by the designer
             // stays selected.
@@ -116,6 +118,8 @@ namespace ClientInterface
         {
             // Accepting happens on release of any mouse button over the box, and the fields are
             // only updated here, so Cancel leaves the constructor values in place.
+            if (!this.IAccept.ClientRectangle.Contains(e.Location))
+                return;
             this.IAccept.Image = this.ILAccept.Images[1];
             if (this.radioButton1.Checked)
             {
@@ -150,6 +154,8 @@ namespace ClientInterface
         }
         private void IReceivedDecline_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
+            if (!this.IReceivedDecline.ClientRectangle.Contains(e.Location))
+                return;
             this.IReceivedDecline.Image = this.ILDecline.Images[1];
             this.DialogResult = DialogResult.Cancel;
             this.Close();
@@ -569,9 +575,9 @@ namespace ClientInterface
             this.pictureBox1.BackColor = FillColor;
 
             Graphics g = e.Graphics;
-            // LineWidth stays 0 until the line-width control changes, even though that control
-            // shows 1. A pen of width 0 draws the thinnest possible line.
-            Pen pen = new Pen(new SolidBrush(CurrentButton.LineColor), LineWidth);
+            // The line-width control shows LineWidth. A pen of width 0 draws the thinnest possible
+            // line.
+            Pen pen = new Pen(CurrentButton.LineColor, LineWidth);
 
             // Centres the 115 by 27 outline in the 192 by 64 box, for example x = 96 - 57 = 39 and
             // y = 32 - 13 = 19.
@@ -590,7 +596,9 @@ namespace ClientInterface
             SizeF sf = g.MeasureString("Accept", TextFont);
             int xs = (int)(pictureBox1.Width / 2 - sf.Width / 2f);
             int ys = (int)(pictureBox1.Height / 2 - sf.Height / 2f);
-            g.DrawString("Accept", TextFont, new SolidBrush(CurrentButton.TextColor), xs, ys);
+            using (Brush TextBrush = new SolidBrush(CurrentButton.TextColor))
+                g.DrawString("Accept", TextFont, TextBrush, xs, ys);
+            pen.Dispose();
         }
 
         /// <summary>

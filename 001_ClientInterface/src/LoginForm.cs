@@ -54,10 +54,10 @@ namespace ClientInterface
 			string IP;
 			try
 			{
-				// Only the first line of ServerIP.txt is read. If reading fails for any reason,
-				// the client falls back to the loopback address.
+				// Only the first line of ServerIP.txt is read. If reading fails for any reason, or
+				// the file is empty, the client falls back to the loopback address.
 				StreamReader SR = new StreamReader("ServerIP.txt");
-				IP = SR.ReadLine();
+				IP = SR.ReadLine() ?? "127.0.0.1";
 				SR.Close();
 			}
 			catch(Exception)
@@ -316,6 +316,8 @@ namespace ClientInterface
 
         private void IRegister_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
+            if (!IRegister.ClientRectangle.Contains(e.Location))
+                return;
             IRegister.Image = ILRegister.Images[3];
             // Both buttons stay disabled until a registration reply arrives. That reply handler
             // re-enables them.
@@ -330,6 +332,8 @@ namespace ClientInterface
 
         private void ILogin_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
+            if (!ILogin.ClientRectangle.Contains(e.Location))
+                return;
             ILogin.Image = ILLogin.Images[1];
             // Authorization declined re-enables the buttons. Authorization accepted leaves them
             // disabled and hides this window instead.

@@ -104,10 +104,11 @@ namespace ClientInterface
 		{
 			this.FirstForm = FirstForm;
 			this.Connection = Connection;
-			// The handler is registered before the controls exist. A packet that arrives before
-			// InitializeComponent finishes would reach controls that are still null.
-			Connection.AddPackageProcessing(new ClientConnection.ClientThread.PackageProcessing(this.PackageProcessing), ModuleNum);
 			InitializeComponent();
+			// The window handle is made here, on the login form's thread, so that every packet is
+			// handed to that thread, and the handler is registered once the controls exist.
+			this.CreateHandle();
+			Connection.AddPackageProcessing(new ClientConnection.ClientThread.PackageProcessing(this.PackageProcessing), ModuleNum);
 		}
         #endregion 
 
@@ -118,8 +119,8 @@ namespace ClientInterface
 		//processing server message
 		public bool PackageProcessing(ClientConnection.Package Pack)
 		{
-			// Once the lobby runs, packets are handled on the thread of its window: Mono's lists
-			// and text boxes break when the network thread changes them while they paint.
+			// Packets are handled on the thread of the lobby's window: Mono's lists and text boxes
+			// break when the network thread changes them while they paint.
 			if (this.IsHandleCreated && this.InvokeRequired)
 			{
 				return (bool)this.Invoke(new ClientConnection.ClientThread.PackageProcessing(this.PackageProcessing), Pack);
@@ -344,13 +345,15 @@ namespace ClientInterface
 			this.GF.Closed += delegate { this.Games.RemoveGame(GameId); }; //a closed board leaves the list
 			this.GF.UpdateWhiteTime(First_Time);
 			this.GF.UpdateBlackTime(Second_Time);
-			// The thread is only replaced when the board reports it can open. Otherwise Start is
-			// called on whatever thread FormThread already holds.
+			// Only a board that can open is shown. A game already on a board keeps that board, and
+			// the new one only stops its clock.
 			if (this.GF.IsOpenAvailable)
 			{
 				this.FormThread = new System.Threading.Thread(new ThreadStart(this.GF.ShowDialog)); 
+				this.FormThread.Start(); //starting new thread with new board
 			}
-			this.FormThread.Start(); //starting new thread with new board
+			else
+				this.GF.GameEnded();
 		}
 
 		//game is aborted by agreement
@@ -733,12 +736,14 @@ namespace ClientInterface
 				if (i == 3)
 					LocSettings = ChangeChallenge.ButtonDisabled; //disable
 				// The size matches the ImageList's 115x27 image size.
-				this.SaveBitmap = new Bitmap(115, 27, this.CreateGraphics()); //new image for buttons
+				using (Graphics FormGraphics = this.CreateGraphics())
+					this.SaveBitmap = new Bitmap(115, 27, FormGraphics); //new image for buttons
 				Graphics BitmapGraphics = Graphics.FromImage(this.SaveBitmap); //new graphic for this image
 				// One pixel smaller than the bitmap so the outline stays inside its edges.
 				Size BitmapSize = new Size(SaveBitmap.Width - 1, SaveBitmap.Height - 1); //for better picture
-				BitmapGraphics.FillRectangle(new SolidBrush(ChangeChallenge.FillColor), 0, 0, SaveBitmap.Width, SaveBitmap.Height); //filling without lines
-				Pen NewPen = new Pen(new SolidBrush(LocSettings.LineColor), ChangeChallenge.LineWidth); //pen, that will draw controls
+				SolidBrush NewBrush = new SolidBrush(ChangeChallenge.FillColor); //brush for the fill, then for the text
+				BitmapGraphics.FillRectangle(NewBrush, 0, 0, SaveBitmap.Width, SaveBitmap.Height); //filling without lines
+				Pen NewPen = new Pen(LocSettings.LineColor, ChangeChallenge.LineWidth); //pen, that will draw controls
 				BitmapGraphics.DrawArc(NewPen, 0, 0, BitmapSize.Height, BitmapSize.Height, 90, 180); //left arc
 				BitmapGraphics.DrawArc(NewPen, BitmapSize.Width - BitmapSize.Height, 0, BitmapSize.Height, BitmapSize.Height, -90, 180);//right arc
 				BitmapGraphics.DrawLine(NewPen, BitmapSize.Height / 2, 0, BitmapSize.Width - BitmapSize.Height / 2, 0);//upper line
@@ -748,8 +753,12 @@ namespace ClientInterface
 				// center.
 				int X = (int)((SaveBitmap.Width + 1) / 2 - Size.Width / 2); //x coordinate of widget
 				int Y = (int)((SaveBitmap.Height + 1) / 2 - Size.Height / 2); //y coordinate of widget
-				BitmapGraphics.DrawString("Invite", ChangeChallenge.TextFont, new SolidBrush(LocSettings.TextColor), X, Y);//text
+				NewBrush.Color = LocSettings.TextColor;
+				BitmapGraphics.DrawString("Invite", ChangeChallenge.TextFont, NewBrush, X, Y);//text
 				this.ILInvite.Images.Add(this.SaveBitmap); //adding resized image to the imagelist
+				NewBrush.Dispose();
+				NewPen.Dispose();
+				BitmapGraphics.Dispose();
 			}
 		}
 
@@ -1382,6 +1391,10 @@ namespace ClientInterface
 
 		private void IInvite_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.IInvite.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.IInvite.Image = this.ILInvite.Images[1];
 			lock(this)
 			{
@@ -1440,6 +1453,10 @@ namespace ClientInterface
 
 		private void IInfo_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.IInfo.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.IInfo.Image = this.ILInfo.Images[1];
 			if (this.LVPlayers.SelectedItems.Count < 1)
 			{
@@ -1471,6 +1488,10 @@ namespace ClientInterface
 
 		private void ISend_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.ISend.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.ISend.Image = this.ILSend.Images[1];
 			if (this.RTBMessage.Text.Length < 1)
 			{
@@ -1520,6 +1541,10 @@ namespace ClientInterface
 
 		private void ILook_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.ILook.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.ILook.Image = this.ILLook.Images[1];
 			this.LVPlayers.Focus();
 			if (this.LVPlayers.SelectedItems.Count < 1)
@@ -1562,6 +1587,10 @@ namespace ClientInterface
 
 		private void ISettings_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.ISettings.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.ISettings.Image = this.ILSettings.Images[1];
 			ChangeChallenge CC;
 			//invite data (time is 1:64)
@@ -1605,6 +1634,10 @@ namespace ClientInterface
 
 		private void IAccept_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.IAccept.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.IAccept.Image = this.ILAccept.Images[1];
 			this.LVReceived.Focus();
 			if (this.LVReceived.SelectedItems.Count < 1)
@@ -1638,6 +1671,10 @@ namespace ClientInterface
 
 		private void IReceivedDecline_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.IReceivedDecline.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.IReceivedDecline.Image = this.ILDecline.Images[1];
 			this.LVReceived.Focus();
 			if (this.LVReceived.SelectedItems.Count < 1)
@@ -1667,6 +1704,10 @@ namespace ClientInterface
 
 		private void IReceivedChange_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.IReceivedChange.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.IReceivedChange.Image = this.ILChange.Images[1];
 			if (this.LVReceived.SelectedItems.Count < 1)
 			{
@@ -1726,6 +1767,10 @@ namespace ClientInterface
 
 		private void IReceivedInfo_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.IReceivedInfo.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.IReceivedInfo.Image = this.ILInfo.Images[1];
 			if (this.LVReceived.SelectedItems.Count < 1)
 			{
@@ -1757,6 +1802,10 @@ namespace ClientInterface
 
 		private void ISentDecline_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.ISentDecline.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.ISentDecline.Image = this.ILDecline.Images[1];
 			this.LVSent.Focus();
 			if (this.LVSent.SelectedItems.Count < 1)
@@ -1786,6 +1835,10 @@ namespace ClientInterface
 
 		private void ISentChange_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if (!this.ISentChange.ClientRectangle.Contains(e.Location))
+			{
+				return;
+			}
 			this.ISentChange.Image = this.ILChange.Images[1];
 			if (this.LVSent.SelectedItems.Count < 1)
 			{

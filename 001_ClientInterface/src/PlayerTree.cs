@@ -119,6 +119,7 @@ namespace ClientInterface
                                 PosItem.Previos.Right = PosItem.Right;
                             else
                                 PosItem.Previos.Left = PosItem.Right;
+                            PosItem.Right.Previos = PosItem.Previos;
                         }
                         else
                         if (PosItem.Right == null)     //Правого нет
@@ -130,6 +131,7 @@ namespace ClientInterface
                                 PosItem.Previos.Right = PosItem.Left;
                             else
                                 PosItem.Previos.Left = PosItem.Left;
+                            PosItem.Left.Previos = PosItem.Previos;
                         }
                         else
                         {
@@ -144,13 +146,14 @@ namespace ClientInterface
                                 PosItem.Previos.Right = PosItem.Right;
                             else
                                 PosItem.Previos.Left = PosItem.Right;
-                            // Previos of moved nodes is not updated here.
+                            PosItem.Right.Previos = PosItem.Previos;
                             PosItem = PosItem.Right;
                             while (PosItem.Left != null)
                             {
                                 PosItem = PosItem.Left;
                             }
                             PosItem.Left = LeftItem;
+                            LeftItem.Previos = PosItem;
                         }
                     }
                     Interlocked.Decrement(ref ItemAmount); 

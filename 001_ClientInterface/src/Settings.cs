@@ -267,10 +267,12 @@ namespace ClientInterface
         }
 
         /// <summary>
-        /// Closing on mouse-up means a press dragged off the button still closes the dialog.
+        /// Closing on mouse-up over the button, so a press dragged off it leaves the dialog open.
         /// </summary>
         private void IAccept_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
+            if (!IAccept.ClientRectangle.Contains(e.Location))
+                return;
             IAccept.Image = ILAccept.Images[1];
             Close();
         }

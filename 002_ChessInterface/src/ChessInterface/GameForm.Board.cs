@@ -159,6 +159,8 @@ namespace ChessInterface
 
 		private void IReverse_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if(!IReverse.ClientRectangle.Contains(e.Location))
+				return;
 			IReverse.Image	= ILReverse.Images[1];
 			IsReversed		= !IsReversed;
 

@@ -446,6 +446,8 @@ namespace ChessInterface
 
 		private void ISettings_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			if(!ISettings.ClientRectangle.Contains(e.Location))
+				return;
 			// The old colours are kept so SetNewStyle can find the pixels to recolour, and so
 			// Cancel can restore them.
 			GameSettingsOld		= GameSettingsColors.Clone();
@@ -497,7 +499,7 @@ namespace ChessInterface
 
 		private void IAbort_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(!IAbort.Enabled)
+			if(!IAbort.Enabled || !IAbort.ClientRectangle.Contains(e.Location))
 				return;
 			IAbort.Image = ILAbort.Images[3];
 			// Disabled before the request goes out, so repeated clicks don't send it twice.
@@ -530,7 +532,7 @@ namespace ChessInterface
 
 		private void IResign_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(!IResign.Enabled)
+			if(!IResign.Enabled || !IResign.ClientRectangle.Contains(e.Location))
 				return;
 			IResign.Image = ILResign.Images[1];
 			// Enabled is not cleared on the first press, so the check on GameEnd is what stops a
@@ -567,7 +569,7 @@ namespace ChessInterface
 
 		private void IDraw_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(!IDraw.Enabled)
+			if(!IDraw.Enabled || !IDraw.ClientRectangle.Contains(e.Location))
 				return;
 			IDraw.Image = ILDraw.Images[3];
 			// Cleared until EnableDraw is called, so only one draw offer is pending at a time.
@@ -599,7 +601,7 @@ namespace ChessInterface
 
 		private void IRevenge_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(!IRevenge.Enabled)
+			if(!IRevenge.Enabled || !IRevenge.ClientRectangle.Contains(e.Location))
 				return;
 			// Shows the hover image while the request is sent, then the used image once the button
 			// is disabled.
@@ -673,6 +675,8 @@ namespace ChessInterface
 					G.DrawString(BM, F, B, RWhite, StringFormat.GenericTypographic);
 					G.DrawString(WM, F, B, RBlack, StringFormat.GenericTypographic);
 				}
+				F.Dispose();
+				B.Dispose();
 			}
 		}
 
@@ -700,9 +704,8 @@ namespace ChessInterface
 					}
 				}
 
-				// Only a start X above 0 counts as a marked last move, so a move starting on
-				// column 0 gets no highlight.
-				if(LastMoveStart.X > 0)
+				// The last move is marked once the move list holds one.
+				if(LVMoves.Items.Count > 0)
 				{
 					Pen			P	= new Pen(new SolidBrush(GameSettingsColors.MarkedCell.C), 1);
 					G.DrawRectangle(P, (int)(LastMoveStart.X*XBoardMult) + XCell, (int)(LastMoveStart.Y*YBoardMult) + YCell, XBoardMult-1, YBoardMult-1);
@@ -997,17 +1000,19 @@ namespace ChessInterface
 		{
 			try
 			{
-				// Ticks the side to move once a second until GameEnded aborts the thread. The
-				// ThreadAbortException and any error from Invalidate end up in the empty catch.
+				// Ticks the side to move once a second until GameEnded or closing the board aborts
+				// the thread. The ThreadAbortException and any error from Invalidate end up in the
+				// empty catch.
 				while(true)
 				{
 					Thread.Sleep(1000);
 					// WhiteMove also decides which side gets the next move-list entry, so the
-					// clock follows the same turn flag.
+					// clock follows the same turn flag. The decrement is atomic, so a time that the
+					// server sets meanwhile is not overwritten.
 					if(WhiteMove)
-						WhiteTime = WhiteTime - 1;
+						Interlocked.Decrement(ref WhiteTime);
 					else
-						BlackTime = BlackTime - 1;
+						Interlocked.Decrement(ref BlackTime);
 					TimerImage.Invalidate();
 				}
 			}
@@ -1135,6 +1140,9 @@ namespace ChessInterface
 
 		private void GameForm_Closed(object sender, System.EventArgs e)
 		{
+			// A closed board's clock stops, whether or not its game has ended.
+			if(TimerThread != null)
+				TimerThread.Abort();
 		}
 
 		/// <summary>

@@ -192,6 +192,17 @@ namespace ChessInterface
 			else
 				PawnLastPoint = new Point(-1);
 
+			// A move made from a corner square marks that corner's rook as moved, which later bars
+			// castling on that side.
+			if (x1 == 0 && y1 == 0)
+				WhiteLeftTowerMoved = true;
+			if (x1 == 7 && y1 == 0)
+				WhiteRightTowerMoved = true;
+			if (x1 == 0 && y1 == 7)
+				BlackLeftTowerMoved = true;
+			if (x1 == 7 && y1 == 7)
+				BlackRightTowerMoved = true;
+
 			if (Moved == Figure.WhiteKing)
 			{
 				WhiteKingMoved = true;

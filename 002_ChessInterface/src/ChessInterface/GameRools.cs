@@ -523,7 +523,7 @@ namespace ChessInterface
 						return true;
 			}
 
-			if (x - 1 > 0 && y + 1 < 8)
+			if (x - 1 >= 0 && y + 1 < 8)
 			{
 				if (Board[x - 1, y + 1] == Figure.None)
 					return true;
@@ -532,7 +532,7 @@ namespace ChessInterface
 						return true;
 			}
 
-			if (x + 1 < 8 && y - 1 > 0)
+			if (x + 1 < 8 && y - 1 >= 0)
 			{
 				if (Board[x + 1, y - 1] == Figure.None)
 					return true;
@@ -541,7 +541,7 @@ namespace ChessInterface
 						return true;
 			}
 
-			if (x - 1 > 0 && y - 1 > 0)
+			if (x - 1 >= 0 && y - 1 >= 0)
 			{
 				if (Board[x - 1, y - 1] == Figure.None)
 					return true;
@@ -573,7 +573,7 @@ namespace ChessInterface
 						return true;
 			}
 
-			if (x - 1 > 0)
+			if (x - 1 >= 0)
 			{
 				if (Board[x - 1, y] == Figure.None)
 					return true;
@@ -582,7 +582,7 @@ namespace ChessInterface
 						return true;
 			}
 
-			if (y - 1 > 0)
+			if (y - 1 >= 0)
 			{
 				if (Board[x, y - 1] == Figure.None)
 					return true;
@@ -979,18 +979,6 @@ namespace ChessInterface
 					if (Board[x1, y1 + first_y * i] != Figure.None)
 						return false;
 			}
-
-			// A path accepted from a corner square marks that corner's rook as moved, which later
-			// bars castling on that side. This happens on validation, including when QueenMove or
-			// OtherTowerCanMoveToPoint reaches here.
-			if (x1 == 0 && y1 == 0)
-				WhiteLeftTowerMoved = true;
-			if (x1 == 7 && y1 == 0)
-				WhiteRightTowerMoved = true;
-			if (x1 == 0 && y1 == 7)
-				BlackLeftTowerMoved = true;
-			if (x1 == 7 && y1 == 7)
-				BlackRightTowerMoved = true;
 
 			return true;
 		}

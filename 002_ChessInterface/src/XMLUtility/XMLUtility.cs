@@ -40,7 +40,7 @@ namespace XMLUtility
 			// never changes the branch.
 			if(Tp.IsArray) 
 			{
-				WriteArray(SW, Obj);
+				WriteArray(SW, Obj, Name);
 			}
 			else if(Tp.IsValueType || Tp.IsEnum)
 			{
@@ -60,7 +60,7 @@ namespace XMLUtility
 		}
 
 
-		private static void WriteArray(StreamWriter SW, object Obj)
+		private static void WriteArray(StreamWriter SW, object Obj, string Name)
 		{
 			Array Ar = (Array) Obj;
 			string Res = "<Amount>";
@@ -94,9 +94,9 @@ namespace XMLUtility
 				{
 					foreach(object Element in Ar)
 					{
-						// Class elements are written as their properties only, with no enclosing
-						// element tag.
-						WriteObject(SW, Element);
+						// Each class element is enclosed in tags of the array's name, which the
+						// reader reads it up to.
+						UniversalSaveToXML(SW, Element, Name);
 					}	
 				}
 			}
@@ -127,10 +127,16 @@ namespace XMLUtility
 			if(!FI.Exists)
 				return;
 			StreamReader SR = new StreamReader(FileName, Encoding.UTF8);
-			// Skips the header line written by SaveToXMLFile.
-			SR.ReadLine();
-			UniversalReadFromXML(SR, Obj, Name);
-			SR.Close();
+			try
+			{
+				// Skips the header line written by SaveToXMLFile.
+				SR.ReadLine();
+				UniversalReadFromXML(SR, Obj, Name);
+			}
+			finally
+			{
+				SR.Close();
+			}
 		}
 
 		private static void UniversalReadFromXML(StreamReader SR, object Obj, string Name)
