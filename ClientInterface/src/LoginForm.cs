@@ -322,7 +322,7 @@ namespace ClientInterface
             // Both buttons stay disabled until a registration reply arrives. That reply handler
             // re-enables them.
             SetEnabled(false);
-            Connection.Register(TBUserName.Text, TBPassword.Text, 1);
+            Connection.Register(TBUserName.Text, TBPassword.Text, MainForm.ModuleNum);
         }
 
         private void ILogin_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -338,7 +338,7 @@ namespace ClientInterface
             // Authorization declined re-enables the buttons. Authorization accepted leaves them
             // disabled and hides this window instead.
             SetEnabled(false);
-            Connection.Authorize(TBUserName.Text, TBPassword.Text, 1);
+            Connection.Authorize(TBUserName.Text, TBPassword.Text, MainForm.ModuleNum);
         }
 
         private void IRegister_MouseEnter(object sender, System.EventArgs e)

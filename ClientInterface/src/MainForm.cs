@@ -127,113 +127,113 @@ namespace ClientInterface
 			}
 			// Operation codes come from the server for module 1. Codes that are not listed are
 			// ignored.
-			switch (Pack.OperationNumber)
+			switch ((ServerInterfaceProtocol)Pack.OperationNumber)
 			{
-				case 3:
+				case ServerInterfaceProtocol.SendPlayerInfo:
 				{
 					this.GetPlayerInfo(Pack);
 					break;
 				} 
-				case 5:
+				case ServerInterfaceProtocol.ClientQuit:
 				{
 					this.ClientQuit(Pack);
 					break;
 				}   
-				case 4:
+				case ServerInterfaceProtocol.ChatMessage:
 				{
 					this.ReceivedMessage(Pack);
 					break;
 				}  
-				case 6:
+				case ServerInterfaceProtocol.Invite:
 				{    
 					this.InviteReceived(Pack.PackageData); 
 					break;}
-				case 7:
+				case ServerInterfaceProtocol.ConfirmInvite:
 				{ 
 					this.InviteConfirmed(Pack.PackageData); 
 					break;} 
-				case 9:
+				case ServerInterfaceProtocol.DeclineChallenge:
 				{
 					this.DeclineReceived(Pack.PackageData); 
 					break;}
-				case 10:
+				case ServerInterfaceProtocol.GameStart:
 				{
 					this.GameStarted(Pack.PackageData); 
 					break;} 
-				case 11:
+				case ServerInterfaceProtocol.UpdateStatus:
 				{
 					this.UpdateStatus(Pack); 
 					break;} 
-				case 12:
+				case ServerInterfaceProtocol.MoveDone:
 				{
 					this.MoveDone(Pack); 
 					break;}
-				case 13:
+				case ServerInterfaceProtocol.PartnerResigned:
 				{
 					this.PartnerResigned(); 
 					break;}
-				case 15:
+				case ServerInterfaceProtocol.YouWonGame:
 				{
 					this.YouWonGame(); 
 					break;} 
-				case 14:
+				case ServerInterfaceProtocol.YouLostGame:
 				{
 					this.YouLostGame(); 
 					break;} 
-				case 16:
+				case ServerInterfaceProtocol.GameDrawn:
 				{
 					this.GameDrawn(); 
 					break;} 
-				case 17:
+				case ServerInterfaceProtocol.TimeUpdate:
 				{
 					this.UpdateTime(Pack); 
 					break;}
-				case 2:
+				case ServerInterfaceProtocol.InfoAboutUser:
 				{ 
 					this.GetUserInfo(Pack.PackageData); 
 					break;} 
-				case 1:
+				case ServerInterfaceProtocol.GameChatMessage:
 				{
 					this.GameChatMessage(Pack); 
 					break;}
-				case 18:
+				case ServerInterfaceProtocol.ServerMessage:
 				{
 					this.RecieveServerMessage(Pack); 
 					break;}
-				case 19:
+				case ServerInterfaceProtocol.DeclinePartnerSend:
 				{
 					this.DeclinePartnerSend(Pack.PackageData); 
 					break;}
-				case 20:
+				case ServerInterfaceProtocol.MessageToDraw:
 				{
 					this.MessageToDraw(Pack.PackageData); 
 					break;}
-				case 21:
+				case ServerInterfaceProtocol.DeclineMessageToDraw:
 				{
 					this.DeclineMessageToDraw(Pack.PackageData); 
 					break;}
-				case 22:
+				case ServerInterfaceProtocol.MessageToAbort:
 				{
 					this.MessageToAbort(Pack.PackageData); 
 					break;} 
-				case 23:
+				case ServerInterfaceProtocol.DeclineMessageToAbort:
 				{
 					this.DeclineMessageToAbort(Pack.PackageData); 
 					break;}
-				case 24:
+				case ServerInterfaceProtocol.GameAborted:
 				{
 					this.GameAborted(Pack.PackageData); 
 					break;}
-				case 25:
+				case ServerInterfaceProtocol.GameWatchStarted:
 				{
                     this.GameWatchStarted(Pack.PackageData);
 					break;
 				} 
-				case 26:
+				case ServerInterfaceProtocol.GetGameMoves:
 				{
                     this.GetGameMoves(Pack.PackageData);
 					break;}
-				case 27:
+				case ServerInterfaceProtocol.WatchedGameEnded:
 				{
                     this.WatchedGameEnded(Pack.PackageData);
 					break;}
@@ -781,32 +781,32 @@ namespace ClientInterface
 
 		public void SendMessage(byte[] buffer)
 		{
-			Connection.SendPackage(buffer, ModuleNum, (short)1);//sending game message
+			Connection.SendPackage(buffer, ModuleNum, (short)ClientInterfaceProtocol.GameChatMessage);//sending game message
 
 		}
 		public void SendMove(byte[] buffer)
 		{
-			Connection.SendPackage(buffer, ModuleNum, (short)6); //sending, that player makes a move
+			Connection.SendPackage(buffer, ModuleNum, (short)ClientInterfaceProtocol.MoveDone); //sending, that player makes a move
 		}
 		public void Resign()
 		{
 			// Resign, draw and abort requests carry no game id. The server has to match them to
 			// this client's game.
-			Connection.SendPackage(new byte[0], ModuleNum, (short)7); //sending, that player resigns
+			Connection.SendPackage(new byte[0], ModuleNum, (short)ClientInterfaceProtocol.Resign); //sending, that player resigns
 		}
 		public void SendMessageToDraw() //sending message to Draw
 		{
 			byte[] buffer = new byte[0];
-			Connection.SendPackage(buffer, ModuleNum, 9);
+			Connection.SendPackage(buffer, ModuleNum, (short)ClientInterfaceProtocol.MessageToDraw);
 		}
 		public void SendMessageToAbort() //sending message to Abort
 		{
 			byte[] buffer = new byte[0];
-			Connection.SendPackage(buffer, ModuleNum, 10);
+			Connection.SendPackage(buffer, ModuleNum, (short)ClientInterfaceProtocol.MessageToAbort);
 		}
 		public void SendRematchMessage(byte[] buffer) //sending message to Rematch
 		{
-			Connection.SendPackage(buffer, ModuleNum, 3);
+			Connection.SendPackage(buffer, ModuleNum, (short)ClientInterfaceProtocol.Invite);
 		}
 
 		#region Windows Form Designer generated code
@@ -1432,7 +1432,7 @@ namespace ClientInterface
 				Buffer[Buffer[0] + 1] = (byte)CurrentPlayer.PlayerColor;
 				Buffer[Buffer[0] + 2] = this.CurrentPlayer.Minutes;
 				Buffer[Buffer[0] + 3] = this.CurrentPlayer.Seconds;
-				Connection.SendPackage(Buffer, ModuleNum, (short)3);//AddUser command
+				Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.Invite);//AddUser command
 			}
 		}
 
@@ -1519,7 +1519,7 @@ namespace ClientInterface
 			}
 			string Message = CurrentPlayer.UserName + " : " + this.RTBMessage.Text;
 			byte[] Buffer = Encoding.Unicode.GetBytes(Message);
-			Connection.SendPackage(Buffer, ModuleNum, (short)2);//message command
+			Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.ChatMessage);//message command
 			this.RTBMessage.Text = "";
 			this.RTBMessage.Focus();
 		}
@@ -1567,7 +1567,7 @@ namespace ClientInterface
 			// Watch request: the bare UTF-16 name with no length byte, sent as operation 11.
 			byte[] Buffer = new byte[UserName.Length * 2];
 			Encoding.Unicode.GetBytes(UserName, 0, UserName.Length, Buffer, 0);
-			Connection.SendPackage(Buffer, ModuleNum, 11);
+			Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.GameWatch);
 		}
 
 		private void ILook_MouseEnter(object sender, System.EventArgs e)
@@ -1613,7 +1613,7 @@ namespace ClientInterface
 				Buffer[0] = (byte)CurrentPlayer.PlayerColor;
 				Buffer[1] = CurrentPlayer.Minutes;
 				Buffer[2] = CurrentPlayer.Seconds;
-				this.Connection.SendPackage(Buffer, ModuleNum, (short)0);
+				this.Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.UpdateUserSettings);
 			}
 		}  
 
@@ -1649,7 +1649,7 @@ namespace ClientInterface
 			this.GF = new ChessInterface.GameForm(this);
 			string UserName = this.LVReceived.SelectedItems[0].Text; //name of partner in the invite game
 			byte[] Buffer = Encoding.Unicode.GetBytes(UserName);
-			Connection.SendPackage(Buffer, ModuleNum, (short)4);//AcceptInvite command
+			Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.AcceptChallenge);//AcceptInvite command
 			// The row is removed at once, without waiting for the server to confirm.
 			this.LVReceived.Items.RemoveAt(this.LVReceived.SelectedIndices[0]);//removing accepted item
 		}
@@ -1683,7 +1683,7 @@ namespace ClientInterface
 			}
 			string UserName = this.LVReceived.SelectedItems[0].Text; //name of partner in the declined game
 			byte[] Buffer = Encoding.Unicode.GetBytes(UserName);
-			Connection.SendPackage(Buffer, ModuleNum, (short)5); //Decline Invite command
+			Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.DeclineChallenge); //Decline Invite command
 			this.LVReceived.Items.RemoveAt(this.LVReceived.SelectedIndices[0]); //removing selected item
 		}
 
@@ -1736,7 +1736,7 @@ namespace ClientInterface
 				//declining this invite
 				string UserName = this.LVReceived.SelectedItems[0].Text; //name of partner in the declined game
 				byte[] Buffer = Encoding.Unicode.GetBytes(UserName);
-				Connection.SendPackage(Buffer, ModuleNum, (short)5); //Decline Invite command
+				Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.DeclineChallenge); //Decline Invite command
 				this.LVReceived.Items.RemoveAt(this.LVReceived.SelectedIndices[0]); //removing selected item
 				//sending invite to this player
 				//playername length*2 + 4 (length byte, color byte, time bytes)
@@ -1746,7 +1746,7 @@ namespace ClientInterface
 				Buffer[Buffer[0] + 1] = (byte)CC.Color;
 				Buffer[Buffer[0] + 2] = CC.Minutes;
 				Buffer[Buffer[0] + 3] = CC.Seconds; //2 bytes for time invite
-				Connection.SendPackage(Buffer, ModuleNum, (short)3);//AddUser command
+				Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.Invite);//AddUser command
 			}
 		}
 
@@ -1814,7 +1814,7 @@ namespace ClientInterface
 			}
 			string UserName = this.LVSent.SelectedItems[0].Text; //selected player name
 			byte[] Buffer = Encoding.Unicode.GetBytes(UserName);
-			Connection.SendPackage(Buffer, ModuleNum, (short)8); //decline
+			Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.DeclineSend); //decline
 			this.LVSent.Items.RemoveAt(this.LVSent.SelectedIndices[0]);
 		}
 
@@ -1862,7 +1862,7 @@ namespace ClientInterface
 			{
 				//resending invite
 				byte[] Buffer = Encoding.Unicode.GetBytes(this.LVSent.SelectedItems[0].Text); //name of partner in the declined game
-				Connection.SendPackage(Buffer, ModuleNum, (short)8); //Decline Invite command
+				Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.DeclineSend); //Decline Invite command
 				this.LVSent.Items.RemoveAt(this.LVSent.SelectedIndices[0]); //removing selected item
 				this.GF = new ChessInterface.GameForm(this);
 				this.IInvite.Image = this.ILInvite.Images[1];
@@ -1892,7 +1892,7 @@ namespace ClientInterface
 					Buffer[Buffer[0] + 1] = (byte)CC.Color;
 					Buffer[Buffer[0] + 2] = CC.Minutes;
 					Buffer[Buffer[0] + 3] = CC.Seconds;
-					Connection.SendPackage(Buffer, ModuleNum, (short)3);//AddUser command
+					Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.Invite);//AddUser command
 				}
 			}
 		}
@@ -1939,7 +1939,7 @@ namespace ClientInterface
 					}
 					string Message = CurrentPlayer.UserName + " : " + this.RTBMessage.Text;
 					byte[] Buffer = Encoding.Unicode.GetBytes(Message);
-					Connection.SendPackage(Buffer, ModuleNum, (short)2);//message command
+					Connection.SendPackage(Buffer, ModuleNum, (short)ClientInterfaceProtocol.ChatMessage);//message command
 					this.RTBMessage.Text = "";
 					e.Handled = true;
 				}
