@@ -95,7 +95,7 @@ namespace ClientConnection
                     foreach (Package Pack in Packs)
                     {
                         if (Pack.ModuleNumber > 0)
-                            ProcessPackage[Pack.ModuleNumber]((Pack));
+                            ProcessPackage[Pack.ModuleNumber](Pack);
                         else
                         {
                             switch ((ServerProtocol)Pack.OperationNumber)
@@ -189,7 +189,7 @@ namespace ClientConnection
                 *(short*)(ptr) = (short)ServerData.Length;
                 *(int*)(ptr + 2) = ClientPackageNumber++;
                 *(int*)(ptr + 6) = 0;
-                *(byte*)(ptr + 10) = ModuleNumber;
+                *(ptr + 10) = ModuleNumber;
                 *(short*)(ptr + 11) = OperationNumber;
             }
             Array.Copy(buffer, 0, ServerData, 13, buffer.Length);

@@ -81,7 +81,7 @@ namespace ClientInterface
 
             // If Color matches none of the three values, the Random button checked by the designer
             // stays selected.
-            if ((byte)Color == (byte)GameColor.White)
+            if (Color == GameColor.White)
             {
                 this.radioButton1.Checked = true;
             }
@@ -95,8 +95,8 @@ namespace ClientInterface
             }
             // NUDMinutes accepts 1 to 100 and NUDSeconds 0 to 60; a Minutes of 0 or a Seconds
             // above 60 makes these assignments throw ArgumentOutOfRangeException.
-            this.NUDMinutes.Value = (decimal)Minutes;
-            this.NUDSeconds.Value = (decimal)Seconds;
+            this.NUDMinutes.Value = Minutes;
+            this.NUDSeconds.Value = Seconds;
 
             if (!ShowColorSetting)
             {

@@ -375,18 +375,18 @@ namespace ClientInterface
         {
             // Focusing the log box scrolls it to the newly appended text, so whichever control
             // held focus is noted first and then given focus back.
-            Control   cntrl_control = null;
-            foreach(Control contro in this.Controls)
-                if(contro.Focused)
+            Control   C = null;
+            foreach(Control C1 in this.Controls)
+                if(C1.Focused)
                 {
-                    cntrl_control = contro;
+                    C = C1;
                     break;
                 }
             // This focus change is what makes the log follow its newest line. Without it, new
             // messages can land below the visible area.
             RTBMessages.Focus();
-            if(cntrl_control!=null)
-                cntrl_control.Focus();
+            if(C!=null)
+                C.Focus();
         }
     }
 }

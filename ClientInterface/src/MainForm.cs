@@ -317,9 +317,6 @@ namespace ClientInterface
 		//starting to watch a game of other players
 		private void GameWatchStarted(byte[] buffer)
 		{
-			int GameId = 0; //game Id
-			int First_Time = 0; //first player's time
-			int Second_Time = 0; //second player's time
 			// Packet layout: [len1][name1][len2][name2][int id][int time1][int time2]. Each length
 			// is in bytes of UTF-16 text, so it is twice the character count.
 			int FirstNameLength = buffer[0]; //First Player's length
@@ -331,9 +328,9 @@ namespace ClientInterface
 			// Example: names of 6 and 8 bytes give 6 + 8 + 2 = 16. The id is at 16, the first time
 			// at 20 and the second time at 24.
 			int IntOffset = FirstNameLength + SecondNameLength + 2; //offset of the game id and times
-			GameId = BitConverter.ToInt32(buffer, IntOffset); //game id
-			First_Time = BitConverter.ToInt32(buffer, IntOffset + 4); //first time
-			Second_Time = BitConverter.ToInt32(buffer, IntOffset + 8); //second time
+			int GameId = BitConverter.ToInt32(buffer, IntOffset); //game id
+			int First_Time = BitConverter.ToInt32(buffer, IntOffset + 4); //first time
+			int Second_Time = BitConverter.ToInt32(buffer, IntOffset + 8); //second time
 			// StartGame is run through Invoke so the board is created on the UI thread, and it has
 			// returned before GF is used on the next line.
 			this.Invoke(new NewGameStarted(this.StartGame)); //starting new board (new thread)
@@ -561,8 +558,7 @@ namespace ClientInterface
 			byte BColor = buffer[buffer[0] + 1]; //inviting player's color
 			byte Minutes = buffer[buffer[0] + 2];
 			byte Seconds = buffer[buffer[0] + 3];
-			int Id = 0; //game id
-			Id = BitConverter.ToInt32(buffer, buffer[0] + 8); //game id
+			int Id = BitConverter.ToInt32(buffer, buffer[0] + 8); //game id
 			// Starting a game drops every pending sent and received invitation.
 			this.LVSent.Items.Clear();
 			this.LVReceived.Items.Clear();
@@ -634,8 +630,7 @@ namespace ClientInterface
 		{
 			// Move packet: [int id][startX][startY][dirX][dirY][count][promotion][en passant], 11
 			// bytes.
-			int Id = 0; //game Id
-			Id = BitConverter.ToInt32(Pack.PackageData, 0); //game id
+			int Id = BitConverter.ToInt32(Pack.PackageData, 0); //game id
 			byte startX = Pack.PackageData[4]; //move start X
 			byte startY = Pack.PackageData[5]; //move start Y
 			byte dirX = Pack.PackageData[6]; //move direction X
@@ -673,8 +668,7 @@ namespace ClientInterface
 		//processing operation with code 17 - game time is updated
 		public void UpdateTime(ClientConnection.Package Pack)
 		{
-			int GameId = 0; //game Id
-			GameId = BitConverter.ToInt32(Pack.PackageData, 0); //game id
+			int GameId = BitConverter.ToInt32(Pack.PackageData, 0); //game id
 			// Each clock value takes a single byte, so only 0..255 can be sent.
 			byte WTime = Pack.PackageData[4]; //white time
 			byte BTime = Pack.PackageData[5]; //black time
@@ -695,8 +689,7 @@ namespace ClientInterface
 		{
 			// Layout: [len][text, len bytes][int id]. The id comes right after the text.
 			int NameLength = Pack.PackageData[0];
-			int Id = 0; //game Id
-			Id = BitConverter.ToInt32(Pack.PackageData, NameLength + 1); //game id
+			int Id = BitConverter.ToInt32(Pack.PackageData, NameLength + 1); //game id
 			this.Games.RecieveMessage(Id, Encoding.Unicode.GetString(Pack.PackageData, 1, NameLength));
 		}
         
@@ -1730,7 +1723,7 @@ namespace ClientInterface
 			}
 			// The dialog is seeded from the row's Time and Add. Time columns. Byte.Parse fails on
 			// text that is not a number from 0 to 255.
-			ChangeChallenge CC = new ChangeChallenge(Gcolor, (byte)Byte.Parse(this.LVReceived.SelectedItems[0].SubItems[3].Text), (byte)Byte.Parse(this.LVReceived.SelectedItems[0].SubItems[4].Text), false); //dialog with invitation settings
+			ChangeChallenge CC = new ChangeChallenge(Gcolor, Byte.Parse(this.LVReceived.SelectedItems[0].SubItems[3].Text), Byte.Parse(this.LVReceived.SelectedItems[0].SubItems[4].Text), false); //dialog with invitation settings
 			if (DialogResult.OK == CC.ShowDialog(this))
 			{
 				//declining this invite
@@ -1857,7 +1850,7 @@ namespace ClientInterface
 			{
 				Gcolor = GameColor.Random;
 			}
-			ChangeChallenge CC = new ChangeChallenge(Gcolor, (byte)Byte.Parse(this.LVSent.SelectedItems[0].SubItems[3].Text), (byte)Byte.Parse(this.LVSent.SelectedItems[0].SubItems[4].Text), false); //dialog with invitation settings
+			ChangeChallenge CC = new ChangeChallenge(Gcolor, Byte.Parse(this.LVSent.SelectedItems[0].SubItems[3].Text), Byte.Parse(this.LVSent.SelectedItems[0].SubItems[4].Text), false); //dialog with invitation settings
 			if (DialogResult.OK == CC.ShowDialog(this))
 			{
 				//resending invite

@@ -37,7 +37,7 @@ namespace ClientInterface
             byte Length = (byte)Encoding.Unicode.GetByteCount(UserName);
             // Example: a 5-character name takes 10 bytes, so the buffer is 36 bytes long.
             byte[] Buffer = new byte[Length + AddPackageSize];
-            Buffer[0] = (byte)Length;
+            Buffer[0] = Length;
 
             Encoding.Unicode.GetBytes(UserName, 0, UserName.Length, Buffer, 1);
             Buffer[Length+1] = (byte)this.PlayerStatus;
@@ -63,8 +63,7 @@ namespace ClientInterface
         public unsafe void GetCurrentPlayerInfo(byte[] buffer)
         {
             byte Length = buffer[0];
-            String UserName = Encoding.Unicode.GetString(buffer, 1, (int)Length);
-            this.UserName = UserName;
+            this.UserName = Encoding.Unicode.GetString(buffer, 1, Length);
 
             // Needs 3 bytes beyond the 26-byte form, for example at least 39 bytes for a
             // 5-character name.
@@ -79,9 +78,9 @@ namespace ClientInterface
                 GameWon = *((int*)(PBuffer + 3 * sizeof(int)));
                 GameDrawn = *((int*)(PBuffer + 4 * sizeof(int)));
                 GameLost = *((int*)(PBuffer + 5 * sizeof(int)));
-                Minutes = *((byte*)(PBuffer + 6 * sizeof(int)));
-                Seconds = *((byte*)(PBuffer + 6 * sizeof(int) + 1));
-                PlayerColor = (GameColor)(*((byte*)(PBuffer + 6 * sizeof(int) + 2)));
+                Minutes = *(PBuffer + 6 * sizeof(int));
+                Seconds = *(PBuffer + 6 * sizeof(int) + 1);
+                PlayerColor = (GameColor)(*(PBuffer + 6 * sizeof(int) + 2));
             }
         }
         /// <summary>
@@ -90,7 +89,7 @@ namespace ClientInterface
         public unsafe static Player GetPlayerInfo(byte[] buffer)
         {
             byte Length = buffer[0];
-            String UserName = Encoding.Unicode.GetString(buffer, 1, (int)Length);
+            String UserName = Encoding.Unicode.GetString(buffer, 1, Length);
             Player NewPlayer = new Player(UserName);
 
             if (buffer.Length < Length + AddPackageSize)

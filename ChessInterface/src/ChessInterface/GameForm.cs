@@ -27,7 +27,7 @@ namespace ChessInterface
 		public	SendGameChatMessage	SendMessage;
 
 		private string				PlayerName;
-		public  static	string		NextLine	= "\r" + "" + "\n";
+		public  static	string		NextLine	= "\r\n";
 				int					GameID;
 				bool				Watching;
 		public	bool				IsOpenAvailable = false;
@@ -752,8 +752,8 @@ namespace ChessInterface
 			if(SinglePlay)
 				return;
 
-			// Enter (key code 13) sends; any other key goes on to the text box.
-			if(e.KeyValue.Equals(13))
+			// Enter sends; any other key goes on to the text box.
+			if(e.KeyValue == (int)Keys.Enter)
 			{
 				if(TBMessage.Text.Length < 1)
 				{
@@ -776,7 +776,7 @@ namespace ChessInterface
 				// The length byte holds the byte count (2 per UTF-16 char). With the 63-char input
 				// limit plus the name and " : ", it fits a byte only while 2*len stays at or below
 				// 255; a longer string wraps the count.
-				Buffer[0] = (byte)((int)S.Length*2);
+				Buffer[0] = (byte)(S.Length*2);
 				Encoding.Unicode.GetBytes(S, 0, S.Length, Buffer, 1);
 
 				// Offset from the start of the text, not a fixed index: the 4-byte GameID goes
@@ -784,8 +784,7 @@ namespace ChessInterface
 				// bytes + 4 ID bytes, so the write stays in bounds.
 				fixed(byte* B = &Buffer[Buffer[0] + 1])
 				{
-					int* I = (int*)B;
-					*I = GameID;
+					*(int*)B = GameID;
 				}
 
 				SendMessage(Buffer);
@@ -971,24 +970,23 @@ namespace ChessInterface
 				IDraw.Image		= ILDraw.Images[0];
 				IResign.Image	= ILResign.Images[0];
 
-				string		S		= BlackPlayer;
 				// Layout: [byte count][UTF-16 name][colour flag][base minutes][add time], so 2*len
 				// + 4 bytes.
-				RematchBuffer		= new byte[S.Length*2 + 4];
-				RematchBuffer[0]	= (byte)((int)S.Length*2);
+				RematchBuffer		= new byte[BlackPlayer.Length*2 + 4];
+				RematchBuffer[0]	= (byte)(BlackPlayer.Length*2);
 				
-				Encoding.Unicode.GetBytes(S, 0, S.Length, RematchBuffer, 1);
+				Encoding.Unicode.GetBytes(BlackPlayer, 0, BlackPlayer.Length, RematchBuffer, 1);
 				if(PlayingWhite)
 				{
 					// The flag sits right after the name bytes, at index count + 1.
-					RematchBuffer[RematchBuffer[0] + 1] = (byte)1;
+					RematchBuffer[RematchBuffer[0] + 1] = 1;
 				}
 				else
 				{
-					RematchBuffer[RematchBuffer[0] + 1] = (byte)0;
+					RematchBuffer[RematchBuffer[0] + 1] = 0;
 				}
 				// Minutes are cast to a byte, so a base time above 255 minutes wraps.
-				RematchBuffer[RematchBuffer[0] + 2] = (byte)(int)(WhiteTime / 60);
+				RematchBuffer[RematchBuffer[0] + 2] = (byte)(WhiteTime / 60);
 				RematchBuffer[RematchBuffer[0] + 3] = (byte)AddTime;
 			}
 			
@@ -1119,22 +1117,18 @@ namespace ChessInterface
 			// The start offset is taken before appending so the selection covers just the new
 			// message. The line break is left out of the colouring.
 			int		Length		= RTBMessages.Text.Length;
-			int		MessageLength;
 			RTBMessages.AppendText(Message);
 			RTBMessages.AppendText(NextLine);
-			MessageLength		= Message.Length;
-			RTBMessages.Select(Length, MessageLength);
+			RTBMessages.Select(Length, Message.Length);
 			RTBMessages.SelectionColor	 = Color.Red;
 		}
 
 		public void AddBlueMessage(string Message)
 		{
 			int		Length		= RTBMessages.Text.Length;
-			int		MessageLength;
 			RTBMessages.AppendText(Message);
 			RTBMessages.AppendText(NextLine);
-			MessageLength		= Message.Length;
-			RTBMessages.Select(Length, MessageLength);
+			RTBMessages.Select(Length, Message.Length);
 			RTBMessages.SelectionColor = Color.Blue;
 		}
 

@@ -104,8 +104,7 @@ namespace ChessInterface
 		/// </summary>
 		public void AddNewGame(GameForm GF, int GameID)
 		{
-			GameForm NewGF = GetForm(GameID);
-			if(NewGF != null)
+			if(GetForm(GameID) != null)
 			{
 				GF.IsOpenAvailable = false;
 				return;

@@ -75,9 +75,7 @@ namespace ChessInterface
 			if (IsMovePossible(x1, y1, x2, y2, ref P1, ref P2, ref Message) == false)
 				return false;
 
-			Figure EndFigure = Figure.None;
-
-			MakeMove(x1, y1, x2, y2, ref P1, ref Message, EndFigure);
+			MakeMove(x1, y1, x2, y2, ref P1, ref Message, Figure.None);
 
 			// With fewer than two counted figures the game ends at once, and check is not
 			// evaluated.

@@ -64,8 +64,7 @@ namespace ChessInterface
 		/// </summary>
 		public override string ToString()
 		{
-			string Res = "" + C.R + ":" + C.G + ":" + C.B;
-			return Res;
+			return "" + C.R + ":" + C.G + ":" + C.B;
 		}
 
 		/// <summary>
@@ -82,15 +81,13 @@ namespace ChessInterface
 				int R = int.Parse(Source.Substring(n1, n2-n1));
 				n1 = n2 + 1;
 				n2 = Source.IndexOf(":", n1);
-				string str = Source.Substring(n1, n2-n1);
 				int G = int.Parse(Source.Substring(n1, n2-n1));
 				n1 = n2 + 1;
 				n2 = Source.Length;
-				str = Source.Substring(n1, n2-n1);
 				int B = int.Parse(Source.Substring(n1, n2-n1));
 				Res.C = Color.FromArgb(R,G,B);
 			}
-			catch(System.Exception ex) {}
+			catch(System.Exception) {}
 			return Res;
 		}
 	}

@@ -29,7 +29,6 @@ namespace XMLUtility
 				return;
 
 			Type Tp = Obj.GetType();
-			PropertyInfo[] PIs = Tp.GetProperties();
 
 			// Null values write nothing, not even tags, so on load such a property is simply left
 			// as it was.
@@ -145,7 +144,6 @@ namespace XMLUtility
 				return;
 
 			Type Tp = Obj.GetType();
-			PropertyInfo[] PIs = Tp.GetProperties();
 			string Res;
 			string EndName = "</" + Name + ">";
 
@@ -199,7 +197,7 @@ namespace XMLUtility
 			{
 				PI.SetValue(Obj, Enum.Parse(PI.PropertyType, Res), null);
 			}
-			catch(Exception ex) {};
+			catch(Exception) {};
 		}
 
 		/// <summary>
@@ -216,7 +214,7 @@ namespace XMLUtility
 			{
 				PI.SetValue(Obj, MI.Invoke(null, ParamArray), null);
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{};
 			Res = SR.ReadLine(); // Closer string
 		}
@@ -228,7 +226,7 @@ namespace XMLUtility
 			{
 				PI.SetValue(Obj, Res, null);
 			}
-			catch(Exception ex) {};
+			catch(Exception) {};
 			Res = SR.ReadLine(); // Closer string
 		}
 
