@@ -61,7 +61,7 @@ namespace ClientInterface
 		private System.Windows.Forms.RadioButton RBText;
 		private System.Windows.Forms.Button BSetFont;
 		public byte Seconds;
-		private System.Windows.Forms.GroupBox Ddsd;
+		private System.Windows.Forms.GroupBox GBStyles;
         private RadioButton RBMouseDown;
         private RadioButton RBMouseUP;
         private RadioButton RBMouseOff;
@@ -212,7 +212,7 @@ namespace ClientInterface
             this.numericUpDown1 = new System.Windows.Forms.NumericUpDown();
             this.label3 = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.Ddsd = new System.Windows.Forms.GroupBox();
+            this.GBStyles = new System.Windows.Forms.GroupBox();
             this.RBMouseOff = new System.Windows.Forms.RadioButton();
             this.RBDisabled = new System.Windows.Forms.RadioButton();
             this.RBMouseDown = new System.Windows.Forms.RadioButton();
@@ -222,7 +222,7 @@ namespace ClientInterface
             ((System.ComponentModel.ISupportInitialize)(this.NUDSeconds)).BeginInit();
             this.groupBox2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown1)).BeginInit();
-            this.Ddsd.SuspendLayout();
+            this.GBStyles.SuspendLayout();
             this.SuspendLayout();
             // 
             // groupBox1
@@ -441,18 +441,18 @@ namespace ClientInterface
             this.pictureBox1.TabStop = false;
             this.pictureBox1.Paint += new System.Windows.Forms.PaintEventHandler(this.pictureBox1_Paint);
             // 
-            // Ddsd
+            // GBStyles
             // 
-            this.Ddsd.Controls.Add(this.RBMouseOff);
-            this.Ddsd.Controls.Add(this.RBDisabled);
-            this.Ddsd.Controls.Add(this.RBMouseDown);
-            this.Ddsd.Controls.Add(this.RBMouseUP);
-            this.Ddsd.Location = new System.Drawing.Point(8, 400);
-            this.Ddsd.Name = "Ddsd";
-            this.Ddsd.Size = new System.Drawing.Size(408, 93);
-            this.Ddsd.TabIndex = 15;
-            this.Ddsd.TabStop = false;
-            this.Ddsd.Text = "Styles";
+            this.GBStyles.Controls.Add(this.RBMouseOff);
+            this.GBStyles.Controls.Add(this.RBDisabled);
+            this.GBStyles.Controls.Add(this.RBMouseDown);
+            this.GBStyles.Controls.Add(this.RBMouseUP);
+            this.GBStyles.Location = new System.Drawing.Point(8, 400);
+            this.GBStyles.Name = "GBStyles";
+            this.GBStyles.Size = new System.Drawing.Size(408, 93);
+            this.GBStyles.TabIndex = 15;
+            this.GBStyles.TabStop = false;
+            this.GBStyles.Text = "Styles";
             // 
             // RBMouseOff
             // 
@@ -496,7 +496,7 @@ namespace ClientInterface
             this.AutoScaleBaseSize = new System.Drawing.Size(8, 19);
             this.BackColor = System.Drawing.Color.Black;
             this.ClientSize = new System.Drawing.Size(432, 503);
-            this.Controls.Add(this.Ddsd);
+            this.Controls.Add(this.GBStyles);
             this.Controls.Add(this.pictureBox1);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.numericUpDown1);
@@ -523,7 +523,7 @@ namespace ClientInterface
             ((System.ComponentModel.ISupportInitialize)(this.NUDSeconds)).EndInit();
             this.groupBox2.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown1)).EndInit();
-            this.Ddsd.ResumeLayout(false);
+            this.GBStyles.ResumeLayout(false);
             this.ResumeLayout(false);
 
 		}
